@@ -8,13 +8,6 @@ namespace SollaRel
 {
 	public partial class MyListView : ContentView
 	{
-		public MyListView ()
-		{
-			InitializeComponent ();
-
-			BindingContext = this;
-		}
-
 		private DataTemplate CreateItemTemplate ()
 		{
 			// Each cell's bindings resolve against the item, not this view, so paths like

@@ -7,16 +7,12 @@ namespace SollaRel
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MyListView : ContentView
     {
-        public MyListView()
+        private DataTemplate CreateDoubleItemTemplate()
         {
-			// This must run before myView is touched, because it is what assigns the myView field
-			// from the XAML.
-			InitializeComponent ();
-            
             // Each list item carries two lessons, so this template builds one row with a left tile
             // in column 0 and a right tile in column 1. Properties ending in "2" feed the right
             // tile; unsuffixed ones feed the left tile or are shared by both.
-            myView.ItemTemplate = new DataTemplate(() =>
+            return new DataTemplate(() =>
             {
                 Grid grid = new Grid
                 {

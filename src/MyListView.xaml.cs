@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -16,6 +19,17 @@ namespace SollaRel
         private Image sub_5;
         private Image sub_6;
         private ListView listView;
+        private IList<ListItem> listItems;
+
+        public IList<ListItem> ListItems
+        {
+            get { return listItems; }
+            set { listItems = value; OnPropertyChanged(); }
+        }
+
+        public object SelectedItem { get; set; }
+
+        public double SubViewBtnSize { get; set; } = 60;
 
         /// <summary>
         /// The sub-category bar starts hidden and disabled.
@@ -23,6 +37,8 @@ namespace SollaRel
         public MyListView()
         {
             InitializeComponent();
+
+            BindingContext = this;
         }
 
         private void InitializeComponent()
@@ -142,6 +158,135 @@ namespace SollaRel
             tap.Tapped += SubCat_Tapped;
             image.GestureRecognizers.Add(tap);
             return image;
+        }
+
+        private void Handle_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+        {
+            if (((ListItem)e.Item).Type == ListItemType.HeaderWithImage)
+                subMenuBar.IsVisible = subMenuBar.IsEnabled = false;
+        }
+
+        private void Handle_ItemDisappearing(object sender, ItemVisibilityEventArgs e)
+        {
+            if (((ListItem)e.Item).Type == ListItemType.HeaderWithImage)
+                subMenuBar.IsVisible = subMenuBar.IsEnabled = true;
+        }
+
+        /// <summary>
+        /// Button N scrolls the list to the N-th sub-category header; one with no header does nothing.
+        /// </summary>
+        private void SubCat_Tapped(object sender, EventArgs e)
+        {
+            var header = ListItems.Where(item => item.Type == ListItemType.Header).ElementAtOrDefault(int.Parse(((Element)sender).ClassId));
+            if (header != null)
+                listView.ScrollTo(header, ScrollToPosition.Start, true);
+        }
+
+        private void Name_OnTapped(object sender, EventArgs e)
+        {
+            Navigation.PushModalAsync(new NumbersGame1_Page());
+        }
+
+        private void Name_OnTapped2(object sender, EventArgs e)
+        {
+            Navigation.PushModalAsync(new NumbersGame1_Page());
+        }
+
+        private void Favorites_OnTapped(object sender, EventArgs e)
+        {
+            var item = (ListItem)((TappedEventArgs)e).Parameter;
+            item.FavoritesImagesource = item.FavoritesImagesource == ListItem.FavoriteImage ? ListItem.NotFavoriteImage : ListItem.FavoriteImage;
+        }
+
+        private void Favorites_OnTapped2(object sender, EventArgs e)
+        {
+            var item = (ListItem)((TappedEventArgs)e).Parameter;
+            item.FavoritesImagesource2 = item.FavoritesImagesource2 == ListItem.FavoriteImage ? ListItem.NotFavoriteImage : ListItem.FavoriteImage;
+        }
+
+        // The row template loaders, as the XAML compiler makes them.
+
+        /// <summary>
+        /// The category header: its picture and name.
+        /// </summary>
+        private sealed class nh
+        {
+            internal object[] parentValues;
+            internal MyListView root;
+
+            internal object LoadDataTemplate()
+            {
+                var image = new Image { Aspect = Aspect.AspectFit };
+                image.SetBinding(Image.SourceProperty, "Imagesource");
+                var name = new Label { VerticalTextAlignment = TextAlignment.Center };
+                name.SetBinding(Label.TextProperty, "Name");
+                name.SetBinding(Label.FontSizeProperty, "FontSize");
+                var header = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { image, name } };
+                header.SetBinding(VisualElement.HeightRequestProperty, "CellHeight");
+                return new ViewCell { View = header };
+            }
+        }
+
+        /// <summary>
+        /// A sub-category header: its name.
+        /// </summary>
+        private sealed class ni
+        {
+            internal object[] parentValues;
+            internal MyListView root;
+
+            internal object LoadDataTemplate()
+            {
+                var name = new Label { VerticalTextAlignment = TextAlignment.Center };
+                name.SetBinding(Label.TextProperty, "Name");
+                name.SetBinding(Label.FontSizeProperty, "FontSize");
+                name.SetBinding(VisualElement.HeightRequestProperty, "CellHeight");
+                return new ViewCell { View = name };
+            }
+        }
+
+        /// <summary>
+        /// An empty spacer of the row's height.
+        /// </summary>
+        private sealed class nj
+        {
+            internal object[] parentValues;
+            internal MyListView root;
+
+            internal object LoadDataTemplate()
+            {
+                var space = new ContentView();
+                space.SetBinding(VisualElement.HeightRequestProperty, "CellHeight");
+                return new ViewCell { View = space };
+            }
+        }
+
+        /// <summary>
+        /// The one-tile lesson row.
+        /// </summary>
+        private sealed class nk
+        {
+            internal object[] parentValues;
+            internal MyListView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateItemTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// The two-tile lesson row.
+        /// </summary>
+        private sealed class nl
+        {
+            internal object[] parentValues;
+            internal MyListView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateDoubleItemTemplate().CreateContent();
+            }
         }
     }
 }

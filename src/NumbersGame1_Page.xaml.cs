@@ -1,22 +1,158 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using FFImageLoading;
 using FFImageLoading.Forms;
 using SQLite;
 
-using Plugin.Connectivity;
-using Plugin.Connectivity.Abstractions;
-using Plugin.SimpleAudioPlayer;
-
 using HtmlAgilityPack;
-
-using PCLStorage;
 
 
 namespace SollaRel
 {
 	public partial class NumbersGame1_Page : ContentPage
 	{
+		AbsoluteLayout mainRootLayout;
+		Image small_dino_01;
+		Image small_dino_02;
+		Image small_dino_03;
+		Image small_dino_04;
+		Image small_dino_05;
+		Image small_dino_06;
+		Image small_dino_07;
+		Image small_dino_08;
+		AbsoluteLayout yellowSquare;
+		Grid loadingView;
+		Image LoadingCloseBtn;
+
+		static readonly Random random = new Random ();
+		internal readonly Image[] dinos;
+		readonly MyLabel[] cards = new MyLabel[16];
+		readonly bool[] faceUp = new bool[16];
+		// The face-up cards that are not yet a pair: one waiting for its pair, or two that differ.
+		readonly List<int> open = new List<int> ();
+		internal int[] numbers;
+		int score;
+		int seconds;
+		int game;
+
+		public NumbersGame1_Page ()
+		{
+			InitializeComponent ();
+			dinos = new[] { small_dino_01, small_dino_02, small_dino_03, small_dino_04, small_dino_05, small_dino_06, small_dino_07, small_dino_08 };
+			for (int card = 0; card < 16; card++) {
+				cards [card] = new MyLabel ();
+				// Four rows of four cards, each a little under a quarter of the square.
+				AbsoluteLayout.SetLayoutBounds (cards [card], new Rectangle (card % 4 / 3d, card / 4 / 3d, 0.23, 0.23));
+				AbsoluteLayout.SetLayoutFlags (cards [card], AbsoluteLayoutFlags.All);
+				cards [card].BackgroundColor = ResourceColor ("BackgroundBlueColor");
+				cards [card].TextColor = Color.White;
+				cards [card].HorizontalTextAlignment = TextAlignment.Center;
+				cards [card].VerticalTextAlignment = TextAlignment.Center;
+				cards [card].SetBinding (Label.FontSizeProperty, "ScoreFontSize");
+				var cardTap = new TapGestureRecognizer ();
+				cardTap.CommandParameter = card;
+				cardTap.Tapped += Card_Tapped;
+				cards [card].GestureRecognizers.Add (cardTap);
+			}
+			LoadingCloseBtn.IsEnabled = true;
+			LoadingCloseBtn.IsVisible = true;
+			BindingContext = this;
+		}
+
+		// The play area is a square as high as the page, and the two panels share the width beside it.
+		public double GameHeight => Height;
+		public double MenuWidth => (Width - Height) / 2;
+		public double UIWidth => MenuWidth * 0.9;
+		public double CloseBtnSize => Height / 8;
+		public double SmallTextSize => Height / 20;
+		public double SmallScoreFontSize => Height / 24;
+		public double ScoreFontSize => Height / 12;
+		public string ScoreText => score.ToString ();
+		public string TimeText => $"{seconds / 60}:{seconds % 60:00}";
+		public string LoadingWaitText { get; } = Translated ("game_loading");
+		public string GifSource { get; } = "my_loading_512.gif";
+		public bool IsGifVisible => loadingView.IsVisible;
+
+		/// <summary>
+		/// Once the page has its size the cards are laid in the square, the loading overlay hides
+		/// and the game begins.
+		/// </summary>
+		protected override void OnSizeAllocated (double width, double height)
+		{
+			base.OnSizeAllocated (width, height);
+			if (width > 0 && height > 0 && yellowSquare.Children.Count == 0) {
+				foreach (var card in cards)
+					yellowSquare.Children.Add (card);
+				loadingView.IsVisible = false;
+				NewGame ();
+			}
+			// An empty name tells the bindings that every value of the page has changed.
+			OnPropertyChanged (string.Empty);
+		}
+
+		void NewGame ()
+		{
+			numbers = Enumerable.Range (0, 16).Select (card => card % 8 + 1).OrderBy (card => random.Next ()).ToArray ();
+			for (int card = 0; card < 16; card++)
+				Turn (card, false);
+			open.Clear ();
+			foreach (var dino in dinos)
+				dino.IsVisible = false;
+			score = 0;
+			seconds = 0;
+			OnPropertyChanged (string.Empty);
+			int thisGame = ++game;
+			// The clock stops when all eight pairs are found, or when the game is restarted or closed.
+			Device.StartTimer (TimeSpan.FromSeconds (1), () => {
+				if (thisGame != game || score == 8)
+					return false;
+				seconds++;
+				OnPropertyChanged (nameof (TimeText));
+				return true;
+			});
+		}
+
+		void Turn (int card, bool up)
+		{
+			faceUp [card] = up;
+			cards [card].Text = up ? numbers [card].ToString () : "?";
+		}
+
+		void Card_Tapped (object sender, EventArgs e)
+		{
+			int card = (int)((TappedEventArgs)e).Parameter;
+			if (faceUp [card])
+				return;
+			if (open.Count == 2) {
+				// Two cards that differ turn face down at the next tap.
+				Turn (open [0], false);
+				Turn (open [1], false);
+				open.Clear ();
+			}
+			Turn (card, true);
+			open.Add (card);
+			if (open.Count == 2 && numbers [open [0]] == numbers [card]) {
+				open.Clear ();
+				dinos [score++].IsVisible = true;
+				OnPropertyChanged (nameof (ScoreText));
+			}
+		}
+
+		/// <summary>
+		/// "RestartBtn" begins a new game; "CloseBtn", the page's close button or the loading
+		/// overlay's, closes the page and stops the clock.
+		/// </summary>
+		void MenuButton_Tapped (object sender, EventArgs e)
+		{
+			if (((Element)sender).ClassId == "RestartBtn") {
+				NewGame ();
+			} else {
+				game++;
+				Navigation.PopModalAsync ();
+			}
+		}
 
 		/// <summary>
 		/// The page is built in code. Children are added back to front, so the order of the Add

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace SollaRel
+{
+	public class MyLabel : Label
+	{
+	}
+}
