@@ -17,7 +17,7 @@ namespace SollaRel
 			MainPage = new ContentPage {
 				Content = new MyListView {
 					ListItems = new[] {
-						new ListItem { Type = ListItemType.HeaderWithImage, Name = "Numbers", Imagesource = ImageSource.FromResource ("SollaRel.Resources.UI.btn_books_lv_1.png") },
+						new ListItem { Type = ListItemType.HeaderWithImage, Name = "Numbers", Imagesource = (ImageSource)new ImageMultiResourceExtension { Source = "SollaRel.Resources.UI.btn_books_lv_1.png" }.ProvideValue (null) },
 						new ListItem { Type = ListItemType.Header, Name = "Level 1", CellHeight = 40 },
 						new ListItem { Type = ListItemType.Single, Name = "Find the pair" },
 						new ListItem { Type = ListItemType.Double, Name = "Pairs to 4", Name2 = "Pairs to 8" },
