@@ -442,18 +442,14 @@ namespace SollaRel
 		private static ImageSource ResourceImage (string source)
 		{
 			// The markup extension is used outside XAML, so ProvideValue gets no service provider.
-			var extension = new ImageMultiResourceExtension ();
-			extension.Source = source;
-			return (ImageSource)((Xamarin.Forms.Xaml.IMarkupExtension)extension).ProvideValue (null);
+			return (ImageSource)new ImageMultiResourceExtension { Source = source }.ProvideValue (null);
 		}
 
 		private static string Translated (string key)
 		{
 			// This looks up the localized text for the key through the same markup extension, also
 			// without a service provider.
-			var extension = new TranslateExtension ();
-			extension.Text = key;
-			return (string)((Xamarin.Forms.Xaml.IMarkupExtension)extension).ProvideValue (null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue (null);
 		}
 
 		private static Color ResourceColor (string key)
