@@ -41,7 +41,7 @@ namespace SollaRel
 		{
 			InitializeComponent ();
 			dinos = new[] { small_dino_01, small_dino_02, small_dino_03, small_dino_04, small_dino_05, small_dino_06, small_dino_07, small_dino_08 };
-			for (int card = 0; card < 16; card++) {
+			for (int card = 0; card < cards.Length; card++) {
 				cards [card] = new MyLabel ();
 				// Four rows of four cards, each a little under a quarter of the square.
 				AbsoluteLayout.SetLayoutBounds (cards [card], new Rectangle (card % 4 / 3d, card / 4 / 3d, 0.23, 0.23));
@@ -94,8 +94,8 @@ namespace SollaRel
 
 		void NewGame ()
 		{
-			numbers = Enumerable.Range (0, 16).Select (card => card % 8 + 1).OrderBy (card => random.Next ()).ToArray ();
-			for (int card = 0; card < 16; card++)
+			numbers = Enumerable.Range (0, cards.Length).Select (card => card % 8 + 1).OrderBy (card => random.Next ()).ToArray ();
+			for (int card = 0; card < cards.Length; card++)
 				Turn (card, false);
 			open.Clear ();
 			foreach (var dino in dinos)
